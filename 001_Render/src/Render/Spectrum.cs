@@ -133,23 +133,27 @@ namespace Render
             pe = m2.point - 10;
             if (pe < 0)
                 pe = 0;
+            // Past the 280 bins that SpectrumCalc fills there is no spectrum, so the windows are
+            // clipped there too.
+            int top = Math.Min(m2.point + 10, 280);
             
-            for (int i = pe; i < m2.point + 10; i++)
+            for (int i = pe; i < top; i++)
                 spectr_mean = spectr_mean + _mainForm._data.spectrum[i];
 
             // Divides by the real bin count, which is shorter when the window was clipped at bin
-            // 0.
-            spectr_mean = spectr_mean / (m2.point + 10 - pe);
+            // 0 or 280.
+            spectr_mean = spectr_mean / (top - pe);
 
             pe = m2.point - 4;
 
             if (pe < 0)
                 pe = 0;
+            top = Math.Min(m2.point + 4, 280);
 
-            for (int i = pe; i < m2.point + 4; i++)
+            for (int i = pe; i < top; i++)
                 spectr_box = spectr_box + _mainForm._data.spectrum[i];
 
-            spectr_box = spectr_box / (m2.point + 4 - pe);
+            spectr_box = spectr_box / (top - pe);
 
             double df = spectr_box - spectr_mean;
 

@@ -89,10 +89,11 @@ namespace RootData
         public void MouseMove(object sender, MouseEventArgs e)
         {
             // GetCharIndexFromPosition needs non-empty text, or the index into Text is out of
-            // range.
+            // range; past the end of the text Mono gives its length, so that is held to the last
+            // character.
             if (_mainForm.richTextBox1.TextLength != 0 && _tips_loadet == true)
             {
-                string wd = GetWord(_mainForm.richTextBox1.Text, _mainForm.richTextBox1.GetCharIndexFromPosition(e.Location));
+                string wd = GetWord(_mainForm.richTextBox1.Text, Math.Min(_mainForm.richTextBox1.GetCharIndexFromPosition(e.Location), _mainForm.richTextBox1.TextLength - 1));
                 string info = GetWordInfo(wd);
 
                 if (info != "")
