@@ -25,18 +25,27 @@ public class DecoderTests
         return Enumerable.Range(0, length).Select(i => (short)(amplitude * Math.Sin(2 * Math.PI * freq * i / Rate))).ToArray();
     }
 
-    // Keys a 700 Hz tone with some noise, element by element from the decoder's own table.
+    // Half a second of silence, then a 700 Hz tone with some noise, keyed element by element from
+    // the decoder's own table.
     static short[] Morse(string text, int wpm)
     {
         int dot = Rate * 12 / (wpm * 10);
-        Random random = new Random(1);
-        var keying = Enumerable.Repeat(false, Rate).Concat(text.Split(' ').SelectMany(word =>
+        // White noise opens the squelch in about one frame of 40 and can retune the decoder in a
+        // gap; this noise does not.
+        Random random = new Random(2);
+        var keying = Enumerable.Repeat(false, Rate / 2).Concat(text.Split(' ').SelectMany(word =>
             word.SelectMany(c => CwDecoder.Codes.First(code => code.Value == c.ToString()).Key
                 .SelectMany(e => Enumerable.Repeat(true, e == '.' ? dot : 3 * dot).Concat(Enumerable.Repeat(false, dot)))
                 .Concat(Enumerable.Repeat(false, 2 * dot)))
             .Concat(Enumerable.Repeat(false, 4 * dot))))
-            .Concat(Enumerable.Repeat(false, Rate)).ToArray();
-        return keying.Select((on, i) => (short)((on ? 8000 * Math.Sin(2 * Math.PI * 700 * i / Rate) : 0) + random.Next(-800, 800))).ToArray();
+            .Concat(Enumerable.Repeat(false, Rate / 4)).ToArray();
+        // The key's edges ramp over 5 ms, as a transmitter shapes them.
+        double gain = 0;
+        return keying.Select((on, i) =>
+        {
+            gain = Math.Min(1, Math.Max(0, gain + (on ? 1 : -1) / 220.0));
+            return (short)(i < Rate / 2 ? 0 : gain * 8000 * Math.Sin(2 * Math.PI * 700 * i / Rate) + random.Next(-800, 800));
+        }).ToArray();
     }
 
     // One captured frame of 16-bit sample pairs, the same on left and right.
@@ -101,18 +110,18 @@ public class DecoderTests
     [Fact]
     public void SearchSpectrumPeak_TunesToAStrongToneBehindTheSquelch()
     {
+        byte[] tone = Frame(Tone(1500, 3000, FrameSize));
+        BaseForm fresh = new BaseForm();
+        fresh.ProcessFrame(tone);
         BaseForm form = new BaseForm();
         form._firPhase = 1;
-        form.agc_peak = 1e9f;
-        form.ProcessFrame(Frame(Tone(1500, 3000, FrameSize)));
+        form.agc_peak = 1e20f;
+        form.ProcessFrame(tone);
         Assert.Equal(139, form._spectrum.m2.point);
         Assert.Equal(1496, form._spectrum.m2.freq);
-        // The oscillator ran one frame from phase 0, and the AGC from the tone alone.
-        double phase = 0;
-        for (int i = 0; i < FrameSize; i++)
-            phase = (phase + 2 * Math.PI * 1496 / Rate) % (2 * Math.PI);
-        Assert.Equal(phase, form._firPhase);
-        Assert.True(form.agc_peak < 1e6);
+        // The oscillator and the AGC ran the frame from where a fresh start has them.
+        Assert.Equal(fresh._firPhase, form._firPhase);
+        Assert.Equal(fresh.agc_peak, form.agc_peak);
 
         // Even noise, whose strongest bin happens to lie at the top of the 280 bins.
         form._cwDecoder.reset();

@@ -24,6 +24,11 @@ namespace CwDecoderLogic
         const int FirTaps = 4096;
         const int FirCutoff = 40;
         const int EnvelopeStep = 44;
+        // Steps that an envelope waits for the AGC to see the top of the edge it lies on; longer
+        // than a frame, so that the decoder is idle for the frame after a retune.
+        const int AgcLead = 100;
+        // A mark starts only at this part of the AGC level; most peaks of noise stay below it.
+        const float PressLevel = 0.3f;
 
         public Data _data = new Data(4096);
         public CwDecoder _cwDecoder = new CwDecoder();
@@ -45,6 +50,9 @@ namespace CwDecoderLogic
         readonly float[] _firI = new float[FirTaps];
         readonly float[] _firQ = new float[FirTaps];
         int _firPos, _envelopeCount;
+        readonly float[] _envelopes = new float[AgcLead];
+        int _envelopePos;
+        bool _keyDown;
         readonly Nouse _nouse = new Nouse();
 
         CaptureBuffer _captureBuffer;
@@ -263,6 +271,9 @@ namespace CwDecoderLogic
         string DecodeFrame()
         {
             string text = "";
+            // agc_peak is 0 on a new tone: no envelope of the old one counts.
+            if (agc_peak == 0)
+                Array.Clear(_envelopes, 0, AgcLead);
             double step = 2 * Math.PI * _spectrum.m2.freq / SampleRate;
             for (int i = 0; i < _data.fft_size; i++)
             {
@@ -281,11 +292,20 @@ namespace CwDecoderLogic
                     sumI += _fir[k] * _firI[j];
                     sumQ += _fir[k] * _firQ[j];
                 }
-                float envelope = (float)Math.Sqrt(sumI * sumI + sumQ * sumQ);
+                // The squared envelope: against Nouse's low threshold it keys at about a quarter of
+                // the tone's amplitude, where the filter's ringing in short gaps stays below.
+                float envelope = sumI * sumI + sumQ * sumQ;
                 // The AGC level follows the envelope's peaks and halves in about 1.4 s.
                 agc_peak = Math.Max(envelope, agc_peak * 0.9995f);
-                float level = agc_peak > 0 ? envelope / agc_peak : 0;
-                text += _cwDecoder.Process(_nouse.Process(level) > 0);
+                // Each envelope is weighed AgcLead steps late, so that the first mark of a new
+                // tone does not start early, while its rising edge alone sets the AGC level.
+                float late = _envelopes[_envelopePos];
+                _envelopes[_envelopePos] = envelope;
+                _envelopePos = (_envelopePos + 1) % AgcLead;
+                float level = agc_peak > 0 ? late / agc_peak : 0;
+                // Nouse's output above zero holds the key down once a mark has started.
+                _keyDown = _nouse.Process(level) > 0 && (_keyDown || level > PressLevel);
+                text += _cwDecoder.Process(_keyDown);
             }
             return text;
         }

@@ -34,6 +34,7 @@ namespace CwDecoderLogic
         int flip;               // steps that the key has differed from keyDown
         string code = "";       // dots and dashes of the character being received
         bool wordEnded = true;
+        bool noise;             // true from a dropped character until the next gap between characters
 
         /// <summary>
         /// Takes one step of the key; returns the text that this step ends, mostly "".
@@ -42,34 +43,36 @@ namespace CwDecoderLogic
         {
             string text = "";
             run++;
-            // A change of the key counts once it has held for a quarter of a dot, so that short
+            // A change of the key counts once it has held for a sixth of a dot, so that short
             // glitches of noise are passed over.
             flip = key != keyDown ? flip + 1 : 0;
-            if (flip >= dot / 4)
+            if (flip >= dot / 6)
             {
                 int length = run - flip;
-                if (keyDown && length <= 7 * dot)
+                if (keyDown && !noise)
                 {
                     // A mark under two dots is a dot; a dash counts as three dots.
                     bool isDot = length < 2 * dot;
                     code += isDot ? "." : "-";
                     Follow(isDot ? length : length / 3f);
+                    // No Morse character has more than six elements.
+                    if (code.Length > 6)
+                        Drop();
                 }
                 else if (!keyDown && code != "")
                     Follow(length);
-                if (key)
+                if (key && !noise)
                     activeSesion = true;
                 keyDown = key;
                 run = flip;
                 flip = 0;
             }
 
-            // A mark of over seven dots is no Morse, such as noise: the character begun is dropped.
+            // A mark of over seven dots is no Morse either.
             if (keyDown && run > 7 * dot)
-            {
-                code = "";
-                activeSesion = false;
-            }
+                Drop();
+            if (!keyDown && run > 2 * dot)
+                noise = false;
 
             // A gap of about three dots ends the character, one of about seven the word.
             if (!keyDown && code != "" && run > 2 * dot)
@@ -101,6 +104,15 @@ namespace CwDecoderLogic
             flip = 0;
             code = "";
             wordEnded = true;
+            noise = false;
+        }
+
+        // Drops the character begun as noise; marks count again after a gap between characters.
+        void Drop()
+        {
+            code = "";
+            activeSesion = false;
+            noise = true;
         }
 
         // Moves the dot length a quarter of the way towards one element's measure of it.
