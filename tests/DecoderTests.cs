@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using CwDecoderLogic;
 using Utils;
@@ -157,18 +158,26 @@ public class DecoderTests
     {
         BaseForm form = new BaseForm();
         RichTextBox text = form.richTextBox1;
-        IntPtr h1 = form.Handle, h2 = text.Handle;
+        // Once its handle is made, the text box lays out its text and maps positions to characters.
+        Assert.NotEqual(IntPtr.Zero, text.Handle);
         text.Text = "CQ DE W1XYZ";
         Point de = text.GetPositionFromCharIndex(4);
-        form._tips.MouseMove(text, new MouseEventArgs(MouseButtons.None, 0, de.X + 1, de.Y + 2, 0));
+        MouseOver(text, de.X + 1, de.Y + 2);
         Assert.Equal("DE", form._tips._tip.ToolTipTitle);
         Assert.True(form.ToolTipsTimer.Enabled);
-        // Below the last line the mouse is past the end of the text.
-        form._tips.MouseMove(text, new MouseEventArgs(MouseButtons.None, 0, 5, 80, 0));
+        // Right of the last word the mouse is past the end of the text.
+        MouseOver(text, 600, de.Y + 2);
 
         text.Text = "QSO AGN";
         form._tips.TextEditor();
         Assert.Equal("QSO AGN", text.Text);
+    }
+
+    // Raises the control's MouseMove as Windows Forms does for the mouse at x, y.
+    static void MouseOver(Control control, int x, int y)
+    {
+        typeof(Control).GetMethod("OnMouseMove", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.None, 0, x, y, 0) });
     }
 
     [Theory]
