@@ -131,7 +131,9 @@ public class DecoderTests
         Assert.Equal(139, form._spectrum.m2.point);
 
         // Mid-character the decoder holds the tone.
-        form._cwDecoder.Process(true);
+        form._cwDecoder.reset();
+        for (int i = 0; i < 20; i++)
+            form._cwDecoder.Process(true);
         form.ProcessFrame(Frame(Tone(500, 3000, FrameSize)));
         Assert.Equal(139, form._spectrum.m2.point);
     }
