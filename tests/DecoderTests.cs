@@ -153,6 +153,16 @@ public class DecoderTests
         form.ProcessFrame(Frame(Tone(1000, 3000, FrameSize)));
         form.PaintFrame();
         Assert.True(form._spectrum._bitmapSpectrum.GetPixel(93 * width / 279 + 1, 40).GetBrightness() > 0.5);
+
+        // Rows of an odd number of 32-bit pixels: the waterfall's shift ends inside its bitmap
+        // and leaves the bottom row as it was.
+        form.ClientSize = new Size(901, 600);
+        Bitmap water = form._waterFlow._bitmapWater;
+        Assert.Equal(729, water.Width);
+        using (Graphics graphics = Graphics.FromImage(water))
+            graphics.Clear(Color.Red);
+        form._waterFlow.ShiftWaterflow();
+        Assert.Equal(Color.Red.ToArgb(), water.GetPixel(0, water.Height - 1).ToArgb());
     }
 
     [Fact]

@@ -90,8 +90,7 @@ namespace CwDecoderLogic
             _spectrum.GFX7 = Graphics.FromImage(_spectrum.drawing7);
             _spectrum._spectrumPoints = new PointF[panelSpectrum.Width + 1];
 
-            // An even width keeps each row a multiple of the 8 bytes that ShiftWaterflow copies.
-            _waterFlow._bitmapWater = new Bitmap(panelWaterFlow.Width & ~1, panelWaterFlow.Height, PixelFormat.Format32bppArgb);
+            _waterFlow._bitmapWater = new Bitmap(panelWaterFlow.Width, panelWaterFlow.Height, PixelFormat.Format32bppArgb);
             _waterFlow._GFXWater = Graphics.FromImage(_waterFlow._bitmapWater);
             _waterFlow._GFXWater.Clear(Color.Black);
             _waterFlow._PanelWaterGFX = panelWaterFlow.CreateGraphics();

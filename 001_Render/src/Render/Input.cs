@@ -103,6 +103,7 @@ namespace Render
             // clipped at the bitmap edge.
             GFX3.FillRectangle(_GradiantInputBrush, 13, zeroYpos - (int)((inputLevelL - 6.3) * panelLevType), 18, zeroYpos);
             GFX3.FillRectangle(_GradiantInputBrush, 81, zeroYpos - (int)((inputLevelR - 6.3) * panelLevType), 18, zeroYpos);
+            pen.Dispose();
             _PanelInputGFX.DrawImage(_bitmapInput, 0, 0);
 
             
@@ -156,6 +157,9 @@ namespace Render
             GFX3.DrawString("-60", font, brush, 46, scr_height - (int)(3 * panelLevType * 10 + 7));
             GFX3.DrawString("-70", font, brush, 46, scr_height - (int)(2 * panelLevType * 10 + 7));
             GFX3.DrawString("-80", font, brush, 46, scr_height - (int)(1 * panelLevType * 10 + 7));
+            font.Dispose();
+            brush.Dispose();
+            pen.Dispose();
 
             _bitmapInputBussy = false;
 

@@ -264,7 +264,7 @@ namespace Render
                 }
                 if (lev1[l].Length == 1)
                 {
-                    lev1[l] = "  " + lev1[l];
+                    lev1[l] = "   " + lev1[l];
                     continue;
                 }
             }
@@ -275,6 +275,9 @@ namespace Render
             this.GFX6.DrawString(lev1[3], font, brush, 7, 4 + 6 * sp_height);
             this.GFX6.DrawString(lev1[4], font, brush, 7, 4 + 8 * sp_height);
             this.GFX6.DrawString(lev1[5], font, brush, 7, 4 + 10 * sp_height);
+            font.Dispose();
+            brush.Dispose();
+            brush2.Dispose();
 
             _mainForm.pictureBox7.Image = drawing7;
             _mainForm.pictureBox6.Image = drawing6;
@@ -339,12 +342,14 @@ namespace Render
 
             _GFXSpectrum.FillPolygon(_GradiantSpectrumBrush, _spectrumPoints);
 
+            p3.Dispose();
             p3 = new Pen(Color.FromArgb(150, 255, 255, 255));
             _GFXSpectrum.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
             _GFXSpectrum.DrawLines(p3, _spectrumPoints);
             _GFXSpectrum.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
 
 
+            p3.Dispose();
             p3 = new Pen(Color.FromArgb(130, 255, 255, 0));
 
 
@@ -357,13 +362,16 @@ namespace Render
             _GFXSpectrum.DrawLine(p3, (int)(m2.point / (zmoooz_file)) + wide, 0, (int)(m2.point / (zmoooz_file)) + wide, axispoints);
             if (_mainForm.mouse_move == true)
             {
+                p3.Dispose();
                 p3 = new Pen(Color.FromArgb(130, 0, 255, 255));
                 _GFXSpectrum.DrawLine(p3, _mainForm.mouseX - wide, 0, _mainForm.mouseX - wide, axispoints);
                 _GFXSpectrum.DrawLine(p3, _mainForm.mouseX + wide, 0, _mainForm.mouseX + wide, axispoints);
 
+                p3.Dispose();
                 p3 = new Pen(Color.FromArgb(120, 100, 100, 255));
                 _GFXSpectrum.DrawLine(p3, _mainForm.mouseX, 0, _mainForm.mouseX, axispoints);
             }
+            p3.Dispose();
             PaintSpectrumGrid();
             _bitmapSpectrumBussy = false;
         }
@@ -388,6 +396,7 @@ namespace Render
             _GFXSpectrum.DrawLine(p3, 0, axispoints - 1, 0, 0);
 
             //Vertical grid lines
+            p3.Dispose();
             p3 = new Pen(Color.FromArgb(30, 255, 255, 255));
 
             float part = axiswidth / 6;
@@ -397,6 +406,7 @@ namespace Render
 
 
             //Horizonlal grid lines
+            p3.Dispose();
             p3 = new Pen(Color.FromArgb(30, 255, 255, 255));
 
             // Ten horizontal lines, 10 dB apart, offset 10 px from the top to match the spectrum
@@ -406,6 +416,7 @@ namespace Render
             {
                 _GFXSpectrum.DrawLine(p3, 0, (int)(k * part) + 10, _mainForm.panelSpectrum.Width, (int)(k * part) + 10);
             }
+            p3.Dispose();
 
             _PanelSpectrumGFX.DrawImage(_bitmapSpectrum, 0, 0);
 

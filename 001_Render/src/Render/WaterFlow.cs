@@ -33,8 +33,9 @@ namespace Render
     }
 
     /// <summary>
-    /// Moves every row up one line by copying each row from the one below it, 8 bytes at a time;
-    /// the bottom row is left as it was, ready for PaintWaterflow to overwrite.
+    /// Moves every row up one line by copying each row from the one below it, 8 bytes at a time
+    /// and a last 4 when the byte count is not a multiple of 8; the bottom row is left as it was,
+    /// ready for PaintWaterflow to overwrite.
     /// </summary>
     public unsafe void ShiftWaterflow() 
     { 
@@ -59,10 +60,11 @@ namespace Render
         UInt64* qq2 = (UInt64*)Tth2;
         UInt64* qq1 = (UInt64*)Tth1;
         
-        for (Int64 i = 0; i < Ccc; i = i + 8)
+        for (Int64 i = 0; i + 8 <= Ccc; i = i + 8)
         {
           *qq1++ = *qq2++;
         }
+        if (Ccc % 8 != 0) { *(UInt32*)qq1 = *(UInt32*)qq2; }
       }
       
       _bitmapWater.UnlockBits(Dd1);

@@ -43,7 +43,6 @@ namespace RootData
             //get ini file to load
             if (File.Exists(file))
             {
-                file_buff = File.ReadAllText(file);
                 _tips_loadet = true;
             }
             else
@@ -60,13 +59,15 @@ namespace RootData
 
             try
             {
+                file_buff = File.ReadAllText(file);
                 // Splitting on quotes, semicolons and tabs gives six fields per entry; word sits
                 // at offset 1 and info at 4.
                 char[] delimiterChars = { '"', ';', '\t' };
                 file_content = file_buff.Split(delimiterChars);
 
-                // One entry per six fields; entries not filled by the loop keep null fields.
-                _tipsData = new TipsData[file_content.Length / 6];
+                // One entry per six fields, and one for a last entry that lacks only its trailing
+                // fields, as many as the loop fills.
+                _tipsData = new TipsData[(file_content.Length + 1) / 6];
 
                 int k = 0;
                 for (int i = 1; i < file_content.Length - 3; i = i + 6)
@@ -132,8 +133,7 @@ namespace RootData
                 char s = input[j];
                 if (s == ' ' || s == '\n')
                 {
-                    // Start lands on the delimiter itself; Trim removes a leading space, but a
-                    // leading newline stays.
+                    // Start lands on the delimiter itself, which Trim removes.
                     Start = j;
                     break;
                 }
@@ -152,7 +152,7 @@ namespace RootData
             string word = input.Substring(Start, End - Start);
 
             if (word != "")
-                word = word.Trim(' ');
+                word = word.Trim(' ', '\n');
 
             return word;
         }
