@@ -45,29 +45,29 @@ namespace Render
       
       _bitmapWaterBussy = true;
       
-      BitmapData Dd1 = _bitmapWater.LockBits(new System.Drawing.Rectangle(0, 0, _bitmapWater.Width, _bitmapWater.Height), ImageLockMode.ReadWrite, _bitmapWater.PixelFormat);
+      BitmapData waterData = _bitmapWater.LockBits(new System.Drawing.Rectangle(0, 0, _bitmapWater.Width, _bitmapWater.Height), ImageLockMode.ReadWrite, _bitmapWater.PixelFormat);
       
-      UInt64 Tth1 = (UInt64)Dd1.Scan0;
-      UInt64 Tth2 = (UInt64)Dd1.Scan0 + (UInt64)Dd1.Stride;
+      UInt64 firstRow = (UInt64)waterData.Scan0;
+      UInt64 secondRow = (UInt64)waterData.Scan0 + (UInt64)waterData.Stride;
 
 
       // Copies height-1 rows. For example, with 200 rows and a stride of 1024 this is 199*1024
       // bytes.
-      long Ccc = ((long)_bitmapWater.Height - 1) * Math.Abs((long)Dd1.Stride);
+      long byteCount = ((long)_bitmapWater.Height - 1) * Math.Abs((long)waterData.Stride);
       
       unsafe
       {
-        UInt64* qq2 = (UInt64*)Tth2;
-        UInt64* qq1 = (UInt64*)Tth1;
+        UInt64* source = (UInt64*)secondRow;
+        UInt64* target = (UInt64*)firstRow;
         
-        for (Int64 i = 0; i + 8 <= Ccc; i = i + 8)
+        for (Int64 i = 0; i + 8 <= byteCount; i = i + 8)
         {
-          *qq1++ = *qq2++;
+          *target++ = *source++;
         }
-        if (Ccc % 8 != 0) { *(UInt32*)qq1 = *(UInt32*)qq2; }
+        if (byteCount % 8 != 0) { *(UInt32*)target = *(UInt32*)source; }
       }
       
-      _bitmapWater.UnlockBits(Dd1);
+      _bitmapWater.UnlockBits(waterData);
       
       _bitmapWaterBussy =false;
 
@@ -81,7 +81,7 @@ namespace Render
     /// </summary>
     public unsafe void PaintWaterflow()
     {
-      int bbb;
+      int x;
 
       
       // Waits for the spectrum buffer to be released, but gives up if processing has stopped, so
@@ -98,13 +98,13 @@ namespace Render
       int waterflowheight = _bitmapWater.Height;
       int waterflowwidth = _bitmapWater.Width;
 
-      BitmapData Dd1 = _bitmapWater.LockBits(new System.Drawing.Rectangle(0, 0, waterflowwidth, waterflowheight), ImageLockMode.ReadWrite, _bitmapWater.PixelFormat);
+      BitmapData waterData = _bitmapWater.LockBits(new System.Drawing.Rectangle(0, 0, waterflowwidth, waterflowheight), ImageLockMode.ReadWrite, _bitmapWater.PixelFormat);
       
-      BitmapData Dd2 = gradiant_bitmap.LockBits(new System.Drawing.Rectangle(0, 0, gradiant_bitmap.Width, gradiant_bitmap.Height), ImageLockMode.ReadOnly, gradiant_bitmap.PixelFormat);
+      BitmapData gradientData = gradiant_bitmap.LockBits(new System.Drawing.Rectangle(0, 0, gradiant_bitmap.Width, gradiant_bitmap.Height), ImageLockMode.ReadOnly, gradiant_bitmap.PixelFormat);
       
-      UInt64 Tth2c = (UInt64)((long)Dd1.Scan0 + ((long)(waterflowheight - 1) * Math.Abs((long)Dd1.Stride)));
+      UInt64 bottomRow = (UInt64)((long)waterData.Scan0 + ((long)(waterflowheight - 1) * Math.Abs((long)waterData.Stride)));
       // Points to the second row of the gradient strip; its pixels are read as 32-bit colours.
-      UInt64 Tth3c = (UInt64)Dd2.Scan0 + (UInt64)Math.Abs((long)Dd2.Stride);
+      UInt64 gradientRow = (UInt64)gradientData.Scan0 + (UInt64)Math.Abs((long)gradientData.Stride);
 
       int line;
       
@@ -115,19 +115,19 @@ namespace Render
 
       double contrast;
       // Contrast 0 gives 1.0. Contrast 50 gives 1.5 squared, which is 2.25.
-      contrast = ((double)(100 + _mainForm._waterflowContrast) / 100.0);
+      contrast = ((100 + _mainForm._waterflowContrast) / 100.0);
       contrast = Math.Pow(contrast,2);
       // Stretches 279 spectrum bins across the bitmap width. The index stays below 279.
-      double factor = (double)279 / (double)waterflowwidth;
+      double factor = (double)279 / waterflowwidth;
       
       unsafe
       {
-        Int32* qq2 = (Int32*)Tth3c;
-        Int32* qq1 = (Int32*)Tth2c;
+        Int32* gradient = (Int32*)gradientRow;
+        Int32* target = (Int32*)bottomRow;
         double spectrumvalue;
-        for (bbb = 0; bbb < waterflowwidth; bbb++)
+        for (x = 0; x < waterflowwidth; x++)
         {
-          spectrumvalue = _mainForm._data.spectrum[(int)(bbb * factor)] + 20;
+          spectrumvalue = _mainForm._data.spectrum[(int)(x * factor)] + 20;
           if (spectrumvalue < 0) {spectrumvalue = 0;}
           spectr_line_value = Math.Pow(spectrumvalue, 2);
           
@@ -139,14 +139,14 @@ namespace Render
           if (spectr_line_value > 99) { spectr_line_value = 99; }
           if (spectr_line_value < 1) { spectr_line_value = 1; }
           
-          *qq1++ = *(qq2 + (int)spectr_line_value);
+          *target++ = *(gradient + (int)spectr_line_value);
           
         }
         
       }
 
-      _bitmapWater.UnlockBits(Dd1);
-      gradiant_bitmap.UnlockBits(Dd2);
+      _bitmapWater.UnlockBits(waterData);
+      gradiant_bitmap.UnlockBits(gradientData);
       
       _PanelWaterGFX.DrawImage(_bitmapWater, 0, 0);
       
