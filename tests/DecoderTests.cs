@@ -118,8 +118,8 @@ public class DecoderTests
         form._firPhase = 1;
         form.agc_peak = 1e20f;
         form.ProcessFrame(tone);
-        Assert.Equal(139, form._spectrum.m2.point);
-        Assert.Equal(1496, form._spectrum.m2.freq);
+        Assert.Equal(139, form._spectrum.lockedPeak.point);
+        Assert.Equal(1496, form._spectrum.lockedPeak.freq);
         // The oscillator and the AGC ran the frame from where a fresh start has them.
         Assert.Equal(fresh._firPhase, form._firPhase);
         Assert.Equal(fresh.agc_peak, form.agc_peak);
@@ -128,14 +128,14 @@ public class DecoderTests
         form._cwDecoder.reset();
         Random random = new Random(60);
         form.ProcessFrame(Frame(Enumerable.Range(0, FrameSize).Select(i => (short)random.Next(-3000, 3000)).ToArray()));
-        Assert.Equal(139, form._spectrum.m2.point);
+        Assert.Equal(139, form._spectrum.lockedPeak.point);
 
         // Mid-character the decoder holds the tone.
         form._cwDecoder.reset();
         for (int i = 0; i < 20; i++)
             form._cwDecoder.Process(true);
         form.ProcessFrame(Frame(Tone(500, 3000, FrameSize)));
-        Assert.Equal(139, form._spectrum.m2.point);
+        Assert.Equal(139, form._spectrum.lockedPeak.point);
     }
 
     [Fact]

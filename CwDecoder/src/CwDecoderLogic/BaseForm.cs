@@ -77,17 +77,17 @@ namespace CwDecoderLogic
         void CreateBitmaps()
         {
             _input._bitmapInput = new Bitmap(panelInput.Width, panelInput.Height);
-            _input.GFX3 = Graphics.FromImage(_input._bitmapInput);
+            _input._GFXInput = Graphics.FromImage(_input._bitmapInput);
             _input._PanelInputGFX = panelInput.CreateGraphics();
             _input.CreatGradiant();
 
             _spectrum._bitmapSpectrum = new Bitmap(panelSpectrum.Width, panelSpectrum.Height);
             _spectrum._GFXSpectrum = Graphics.FromImage(_spectrum._bitmapSpectrum);
             _spectrum._PanelSpectrumGFX = panelSpectrum.CreateGraphics();
-            _spectrum.drawing6 = new Bitmap(pictureBox6.Width, pictureBox6.Height);
-            _spectrum.GFX6 = Graphics.FromImage(_spectrum.drawing6);
-            _spectrum.drawing7 = new Bitmap(pictureBox7.Width, pictureBox7.Height);
-            _spectrum.GFX7 = Graphics.FromImage(_spectrum.drawing7);
+            _spectrum._bitmapLevelScale = new Bitmap(pictureBox6.Width, pictureBox6.Height);
+            _spectrum._GFXLevelScale = Graphics.FromImage(_spectrum._bitmapLevelScale);
+            _spectrum._bitmapFrequencyScale = new Bitmap(pictureBox7.Width, pictureBox7.Height);
+            _spectrum._GFXFrequencyScale = Graphics.FromImage(_spectrum._bitmapFrequencyScale);
             _spectrum._spectrumPoints = new PointF[panelSpectrum.Width + 1];
 
             _waterFlow._bitmapWater = new Bitmap(panelWaterFlow.Width, panelWaterFlow.Height, PixelFormat.Format32bppArgb);
@@ -273,7 +273,7 @@ namespace CwDecoderLogic
             // agc_peak is 0 on a new tone: no envelope of the old one counts.
             if (agc_peak == 0)
                 Array.Clear(_envelopes, 0, AgcLead);
-            double step = 2 * Math.PI * _spectrum.m2.freq / SampleRate;
+            double step = 2 * Math.PI * _spectrum.lockedPeak.freq / SampleRate;
             for (int i = 0; i < _data.fft_size; i++)
             {
                 _firI[_firPos] = (float)(_data.mono_data[i] * Math.Cos(_firPhase));

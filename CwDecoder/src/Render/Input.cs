@@ -12,7 +12,7 @@ namespace Render
     {
         BaseForm _mainForm;
 
-        public Graphics GFX3;
+        public Graphics _GFXInput;
         public Graphics _PanelInputGFX;
         public LinearGradientBrush _GradiantInputBrush;
 
@@ -53,8 +53,8 @@ namespace Render
         /// </summary>
         public void PaintInput()
         {
-            // Busy flag is raised while GFX3 draws into the shared bitmap, so other code can see
-            // the bitmap is being written.
+            // Busy flag is raised while _GFXInput draws into the shared bitmap, so other code can
+            // see the bitmap is being written.
             _bitmapInputBussy = true;
             double inputLevelL = 0, inputLevelR = 0;
             double maxL = 0, maxR = 0;
@@ -62,7 +62,6 @@ namespace Render
             int valueL, valueR;
 
             int scr_height = _mainForm.panelInput.Height;
-            int scr_width = _mainForm.panelInput.Width;
 
             
             for (int i = 0; i < _mainForm._data.fft_size; i++)
@@ -92,18 +91,16 @@ namespace Render
             inputLevelR = System.Math.Log10(inputLevelR) * 20;
 
             // Bars grow upward from the bottom edge of the panel.
-            int zeroYpos = (int)scr_height;
+            int zeroYpos = scr_height;
 
             // Pixels per dB over a 90 dB scale; a 273 px panel gives 3 px per dB.
-            double panelLevType = (_mainForm.panelInput.Size.Height - 3) / 90.0f;
-            Pen pen = new Pen(Brushes.White);
-            GFX3.FillRectangle(Brushes.Gray, 13, 3, 18, scr_height);
-            GFX3.FillRectangle(Brushes.Gray, 81, 3, 18, scr_height);
+            double pixelsPerDb = (_mainForm.panelInput.Size.Height - 3) / 90.0f;
+            _GFXInput.FillRectangle(Brushes.Gray, 13, 3, 18, scr_height);
+            _GFXInput.FillRectangle(Brushes.Gray, 81, 3, 18, scr_height);
             // The 6.3 dB offset shifts the bar; the height argument is oversized and the fill is
             // clipped at the bitmap edge.
-            GFX3.FillRectangle(_GradiantInputBrush, 13, zeroYpos - (int)((inputLevelL - 6.3) * panelLevType), 18, zeroYpos);
-            GFX3.FillRectangle(_GradiantInputBrush, 81, zeroYpos - (int)((inputLevelR - 6.3) * panelLevType), 18, zeroYpos);
-            pen.Dispose();
+            _GFXInput.FillRectangle(_GradiantInputBrush, 13, zeroYpos - (int)((inputLevelL - 6.3) * pixelsPerDb), 18, zeroYpos);
+            _GFXInput.FillRectangle(_GradiantInputBrush, 81, zeroYpos - (int)((inputLevelR - 6.3) * pixelsPerDb), 18, zeroYpos);
             _PanelInputGFX.DrawImage(_bitmapInput, 0, 0);
 
             
@@ -120,43 +117,42 @@ namespace Render
             _bitmapInputBussy = true;
 
             int scr_height = _mainForm.panelInput.Height;
-            int scr_width = _mainForm.panelInput.Width;
 
 
-            double panelLevType = scr_height / 90.0f;
+            double pixelsPerDb = scr_height / 90.0f;
 
-            GFX3.Clear(Color.Black);
+            _GFXInput.Clear(Color.Black);
 
-            GFX3.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
+            _GFXInput.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
             Font font = new Font("Tahoma", 8, FontStyle.Regular);
             SolidBrush brush = new SolidBrush(Color.White);
 
             Pen pen = new Pen(Brushes.Gray);
 
-            GFX3.DrawString("0", font, brush, 50, 0);
+            _GFXInput.DrawString("0", font, brush, 50, 0);
             // Nine ticks 10 dB apart from the bottom edge, sharing the 90 dB per panel height
             // scale of the labels.
             for (int i = 0; i < 9; i++)
             {
-                int db = scr_height - (int)(i * panelLevType * 10);
+                int db = scr_height - (int)(i * pixelsPerDb * 10);
 
-                GFX3.DrawLine(pen, 32, db, 35, db);
-                GFX3.DrawLine(pen, 78, db, 75, db);
+                _GFXInput.DrawLine(pen, 32, db, 35, db);
+                _GFXInput.DrawLine(pen, 78, db, 75, db);
 
             }
 
 
-            GFX3.DrawString("0", font, brush, 50, 0);
+            _GFXInput.DrawString("0", font, brush, 50, 0);
             // Labels sit 7 px above their tick to center the 8 pt text; -10 is the tick 80 dB
             // above the bottom.
-            GFX3.DrawString("-10", font, brush, 46, scr_height - (int)(8 * panelLevType * 10 + 7));
-            GFX3.DrawString("-20", font, brush, 46, scr_height - (int)(7 * panelLevType * 10 + 7));
-            GFX3.DrawString("-30", font, brush, 46, scr_height - (int)(6 * panelLevType * 10 + 7));
-            GFX3.DrawString("-40", font, brush, 46, scr_height - (int)(5 * panelLevType * 10 + 7));
-            GFX3.DrawString("-50", font, brush, 46, scr_height - (int)(4 * panelLevType * 10 + 7));
-            GFX3.DrawString("-60", font, brush, 46, scr_height - (int)(3 * panelLevType * 10 + 7));
-            GFX3.DrawString("-70", font, brush, 46, scr_height - (int)(2 * panelLevType * 10 + 7));
-            GFX3.DrawString("-80", font, brush, 46, scr_height - (int)(1 * panelLevType * 10 + 7));
+            _GFXInput.DrawString("-10", font, brush, 46, scr_height - (int)(8 * pixelsPerDb * 10 + 7));
+            _GFXInput.DrawString("-20", font, brush, 46, scr_height - (int)(7 * pixelsPerDb * 10 + 7));
+            _GFXInput.DrawString("-30", font, brush, 46, scr_height - (int)(6 * pixelsPerDb * 10 + 7));
+            _GFXInput.DrawString("-40", font, brush, 46, scr_height - (int)(5 * pixelsPerDb * 10 + 7));
+            _GFXInput.DrawString("-50", font, brush, 46, scr_height - (int)(4 * pixelsPerDb * 10 + 7));
+            _GFXInput.DrawString("-60", font, brush, 46, scr_height - (int)(3 * pixelsPerDb * 10 + 7));
+            _GFXInput.DrawString("-70", font, brush, 46, scr_height - (int)(2 * pixelsPerDb * 10 + 7));
+            _GFXInput.DrawString("-80", font, brush, 46, scr_height - (int)(1 * pixelsPerDb * 10 + 7));
             font.Dispose();
             brush.Dispose();
             pen.Dispose();

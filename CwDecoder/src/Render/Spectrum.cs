@@ -17,12 +17,12 @@ namespace Render
 
         public Graphics _GFXSpectrum;
         public Graphics _PanelSpectrumGFX;
-        public Graphics GFX6;
-        public Graphics GFX7;
+        public Graphics _GFXLevelScale;
+        public Graphics _GFXFrequencyScale;
 
         public Bitmap _bitmapSpectrum;
-        public Bitmap drawing6;
-        public Bitmap drawing7;
+        public Bitmap _bitmapLevelScale;
+        public Bitmap _bitmapFrequencyScale;
 
         /// <summary>
         /// A spectrum peak: level in dB, FFT bin index and frequency in Hz.
@@ -34,8 +34,8 @@ namespace Render
             public int freq;
         }
 
-        public MaxSpectrumLev m;
-        public MaxSpectrumLev m2;
+        public MaxSpectrumLev peak;
+        public MaxSpectrumLev lockedPeak;
 
         public PointF[] _spectrumPoints;
         public float[] _spectrumWindow;
@@ -47,18 +47,16 @@ namespace Render
         {
             _mainForm = form;
 
-            _spectrumWindow = new float[_mainForm._data.fft_size];
-            
             _spectrumWindow = FilterBuilder.MakeWindow(WindowType.HannPoisson, _mainForm._data.fft_size);
 
             _PanelSpectrumGFX = _mainForm.panelSpectrum.CreateGraphics();
-            m.max_spectr_lev = 0;
+            peak.max_spectr_lev = 0;
             // Bin 60 times 10.77 Hz per bin gives 646 Hz as the starting tone.
-            m.point = 60;
-            m.freq = 646;
-            m2.max_spectr_lev = 0;
-            m2.point = 60;
-            m2.freq = 646;
+            peak.point = 60;
+            peak.freq = 646;
+            lockedPeak.max_spectr_lev = 0;
+            lockedPeak.point = 60;
+            lockedPeak.freq = 646;
             CreateGradiant();
         }
 
@@ -90,70 +88,71 @@ namespace Render
                 // Bins 3..278 skip DC and stay inside the 280 bins SpectrumCalc fills.
                 for (int i = 3; i < 279; i++)
                 {
-                    if (m.max_spectr_lev < _mainForm._data.spectrum[i])
+                    if (peak.max_spectr_lev < _mainForm._data.spectrum[i])
                     {
-                        m.max_spectr_lev = _mainForm._data.spectrum[i];
-                        m.point = i;
+                        peak.max_spectr_lev = _mainForm._data.spectrum[i];
+                        peak.point = i;
                         // 10.7666015625 Hz equals 44100 / 4096, the width of one bin.
-                        m.freq = (int)(i * 10.7666015625f);
+                        peak.freq = (int)(i * 10.7666015625f);
                     }
                 }
 
                 // Only a move of two or more bins counts as a new tone, so jitter by one bin is
                 // ignored.
-                if (m.point < m2.point - 1 || m.point > m2.point + 1)
+                if (peak.point < lockedPeak.point - 1 || peak.point > lockedPeak.point + 1)
 
                 {
-                    // m2 is set to the candidate first because the squelch test reads m2; the old
-                    // peak is restored if it fails.
-                    MaxSpectrumLev m3 = m2;
-                    m2 = m;
+                    // lockedPeak is set to the candidate first because the squelch test reads it; the
+                    // old peak is restored if it fails.
+                    MaxSpectrumLev previousPeak = lockedPeak;
+                    lockedPeak = peak;
                     // On a new tone the filter phase, AGC and decoder restart so state from the
                     // old tone does not carry over.
                     if (SquelchPeakSearchOpen()) { _mainForm._firPhase = 0; _mainForm.agc_peak = 0; _mainForm._cwDecoder.reset(); }
-                    else m2 = m3;
+                    else lockedPeak = previousPeak;
                 }
 
                 // Level is cleared every pass so the next search finds the current maximum, not a
                 // stale one.
-                m.max_spectr_lev = 0;
-                m.point = m2.point;
-                m.freq = m2.freq;
+                peak.max_spectr_lev = 0;
+                peak.point = lockedPeak.point;
+                peak.freq = lockedPeak.freq;
             }
         }
 
         /// <summary>
-        /// Opens when the 8-bin box around m2 is more than 6 dB above the 20-bin surrounding mean.
+        /// Opens when the 8-bin box around lockedPeak is more than 6 dB above the 20-bin surrounding
+        /// mean.
         /// </summary>
         public bool SquelchPeakSearchOpen()
         {
             double spectr_mean = 0, spectr_box = 0;
-            int pe;
+            int bottom;
 
-            pe = m2.point - 10;
-            if (pe < 0)
-                pe = 0;
+            bottom = lockedPeak.point - 10;
+            if (bottom < 0)
+                bottom = 0;
             // Past the 280 bins that SpectrumCalc fills there is no spectrum, so the windows are
             // clipped there too.
-            int top = Math.Min(m2.point + 10, 280);
+            int top = Math.Min(lockedPeak.point + 10, 280);
             
-            for (int i = pe; i < top; i++)
+            for (int i = bottom; i < top; i++)
                 spectr_mean = spectr_mean + _mainForm._data.spectrum[i];
 
             // Divides by the real bin count, which is shorter when the window was clipped at bin
             // 0 or 280.
-            spectr_mean = spectr_mean / (top - pe);
+            spectr_mean = spectr_mean / (top - bottom);
 
-            pe = m2.point - 4;
+            bottom = lockedPeak.point - 4;
 
-            if (pe < 0)
-                pe = 0;
-            top = Math.Min(m2.point + 4, 280);
+            if (bottom < 0)
+                bottom = 0;
+            top = Math.Min(lockedPeak.point + 4, 280);
 
-            for (int i = pe; i < top; i++)
+            for (int i = bottom; i < top; i++)
                 spectr_box = spectr_box + _mainForm._data.spectrum[i];
 
-            spectr_box = spectr_box / (top - pe);
+            spectr_box = spectr_box / (top - bottom);
 
             double df = spectr_box - spectr_mean;
 
@@ -171,7 +170,7 @@ namespace Render
         {
             int i;
 
-            for (i = 0; i < (int)size; i++)
+            for (i = 0; i < size; i++)
             {
                 (*(c + i)).Real = (*(c + i)).Real * _spectrumWindow[i];
             }
@@ -185,7 +184,7 @@ namespace Render
                 _mainForm._data.spectrum[i] = c[i].ModulusSquared();
             }
 
-            double mag = 0, max = 0;
+            double mag = 0;
             for (i = 0; i < 280; i++)
             {
                 mag = Math.Abs(_mainForm._data.spectrum[i]);
@@ -195,7 +194,6 @@ namespace Render
                 if (mag <= 0.0) mag = 0.00000001;
                 mag = Math.Log10(mag) * 10;
                 _mainForm._data.spectrum[i] = (float)mag;
-                if (max < mag) max = mag;
             }
         }
 
@@ -209,21 +207,21 @@ namespace Render
             float sp_height = panelSpectrumHeight * 10;
 
 
-            GFX7.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
-            GFX6.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
+            _GFXFrequencyScale.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
+            _GFXLevelScale.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
             Font font = new Font("Tahoma", 8, FontStyle.Regular);
             SolidBrush brush2 = new SolidBrush(Color.White);
 
             // Six equal columns of 500 Hz each, matching the vertical grid in PaintSpectrumGrid.
             float frPartW = (_mainForm.panelSpectrum.Width) / 6;
 
-            GFX7.DrawString("DC", font, brush2, 0, 10);
-            GFX7.DrawString("500", font, brush2, frPartW * 1 - 11, 10);
-            GFX7.DrawString("1K", font, brush2, frPartW * 2 - 8, 10);
-            GFX7.DrawString("1K5", font, brush2, frPartW * 3 - 10, 10);
-            GFX7.DrawString("2K", font, brush2, frPartW * 4 - 8, 10);
-            GFX7.DrawString("2K5", font, brush2, frPartW * 5 - 10, 10);
-            GFX7.DrawString("3K", font, brush2, frPartW * 6 - 8, 10);
+            _GFXFrequencyScale.DrawString("DC", font, brush2, 0, 10);
+            _GFXFrequencyScale.DrawString("500", font, brush2, frPartW * 1 - 11, 10);
+            _GFXFrequencyScale.DrawString("1K", font, brush2, frPartW * 2 - 8, 10);
+            _GFXFrequencyScale.DrawString("1K5", font, brush2, frPartW * 3 - 10, 10);
+            _GFXFrequencyScale.DrawString("2K", font, brush2, frPartW * 4 - 8, 10);
+            _GFXFrequencyScale.DrawString("2K5", font, brush2, frPartW * 5 - 10, 10);
+            _GFXFrequencyScale.DrawString("3K", font, brush2, frPartW * 6 - 8, 10);
 
 
             int[] lev = new int[6];
@@ -268,19 +266,19 @@ namespace Render
                     continue;
                 }
             }
-            GFX6.Clear(Color.Black);
-            this.GFX6.DrawString(lev1[0], font, brush, 7, 4 + 0 * sp_height);
-            this.GFX6.DrawString(lev1[1], font, brush, 7, 4 + 2 * sp_height);
-            this.GFX6.DrawString(lev1[2], font, brush, 7, 4 + 4 * sp_height);
-            this.GFX6.DrawString(lev1[3], font, brush, 7, 4 + 6 * sp_height);
-            this.GFX6.DrawString(lev1[4], font, brush, 7, 4 + 8 * sp_height);
-            this.GFX6.DrawString(lev1[5], font, brush, 7, 4 + 10 * sp_height);
+            _GFXLevelScale.Clear(Color.Black);
+            this._GFXLevelScale.DrawString(lev1[0], font, brush, 7, 4 + 0 * sp_height);
+            this._GFXLevelScale.DrawString(lev1[1], font, brush, 7, 4 + 2 * sp_height);
+            this._GFXLevelScale.DrawString(lev1[2], font, brush, 7, 4 + 4 * sp_height);
+            this._GFXLevelScale.DrawString(lev1[3], font, brush, 7, 4 + 6 * sp_height);
+            this._GFXLevelScale.DrawString(lev1[4], font, brush, 7, 4 + 8 * sp_height);
+            this._GFXLevelScale.DrawString(lev1[5], font, brush, 7, 4 + 10 * sp_height);
             font.Dispose();
             brush.Dispose();
             brush2.Dispose();
 
-            _mainForm.pictureBox7.Image = drawing7;
-            _mainForm.pictureBox6.Image = drawing6;
+            _mainForm.pictureBox7.Image = _bitmapFrequencyScale;
+            _mainForm.pictureBox6.Image = _bitmapLevelScale;
             
             _bitmapSpectrumBussy = false;
 
@@ -296,9 +294,8 @@ namespace Render
                 Thread.Sleep(1);
 
             _bitmapSpectrumBussy = true;
-            int axispoints = (_mainForm.panelSpectrum.Height);
+            int axisheight = (_mainForm.panelSpectrum.Height);
             int axiswidth = (_mainForm.panelSpectrum.Width);
-            int j = 0;
             
             // The point array holds width + 1 points; after a resize before reallocation this
             // frame is skipped.
@@ -319,7 +316,7 @@ namespace Render
 
             int var_spr = _mainForm._spectrumLevel * 10;
             // Bins per pixel; 279 bins on a 558 px panel gives 0.5, so each bin covers two pixels.
-            double zmoooz_file = (279.0f / axiswidth); //1 zmoooz is how many pix ?
+            double binsPerPixel = (279.0f / axiswidth);
 
             // Waits while the spectrum buffer is being written so the trace is not torn.
             while (_mainForm._data._spectrumBufferBussy && _mainForm.process_active)
@@ -327,18 +324,17 @@ namespace Render
 
             for (int i = 0; i < axiswidth - 1; ++i)
             {
-                level = (int)((_mainForm._data.spectrum[(int)(i * zmoooz_file)] + var_spr) * (panelSpectrumHeight));
+                level = (int)((_mainForm._data.spectrum[(int)(i * binsPerPixel)] + var_spr) * (panelSpectrumHeight));
                 _spectrumPoints[i + 1].X = i + 0;
-                _spectrumPoints[i + 1].Y = (float)(axispoints - level);
-                j = j + 2;
+                _spectrumPoints[i + 1].Y = axisheight - level;
             }
 
             // First and last points sit on the baseline so FillPolygon closes along the bottom
             // edge.
             _spectrumPoints[0].X = 0;
-            _spectrumPoints[0].Y = axispoints;
+            _spectrumPoints[0].Y = axisheight;
             _spectrumPoints[axiswidth].X = _spectrumPoints[axiswidth - 1].X + 2;
-            _spectrumPoints[axiswidth].Y = axispoints;
+            _spectrumPoints[axiswidth].Y = axisheight;
 
             _GFXSpectrum.FillPolygon(_GradiantSpectrumBrush, _spectrumPoints);
 
@@ -353,23 +349,21 @@ namespace Render
             p3 = new Pen(Color.FromArgb(130, 255, 255, 0));
 
 
-            zmoooz_file = (279.0f / axiswidth); //1 zmoooz is how many pix ?
-
             // Markers sit 4 bins on each side of the locked peak, the same width as the squelch
             // box.
-            wide = (int)(4 / zmoooz_file);
-            _GFXSpectrum.DrawLine(p3, (int)(m2.point / (zmoooz_file)) - wide, 0, (int)(m2.point / (zmoooz_file)) - wide, axispoints);
-            _GFXSpectrum.DrawLine(p3, (int)(m2.point / (zmoooz_file)) + wide, 0, (int)(m2.point / (zmoooz_file)) + wide, axispoints);
+            wide = (int)(4 / binsPerPixel);
+            _GFXSpectrum.DrawLine(p3, (int)(lockedPeak.point / (binsPerPixel)) - wide, 0, (int)(lockedPeak.point / (binsPerPixel)) - wide, axisheight);
+            _GFXSpectrum.DrawLine(p3, (int)(lockedPeak.point / (binsPerPixel)) + wide, 0, (int)(lockedPeak.point / (binsPerPixel)) + wide, axisheight);
             if (_mainForm.mouse_move == true)
             {
                 p3.Dispose();
                 p3 = new Pen(Color.FromArgb(130, 0, 255, 255));
-                _GFXSpectrum.DrawLine(p3, _mainForm.mouseX - wide, 0, _mainForm.mouseX - wide, axispoints);
-                _GFXSpectrum.DrawLine(p3, _mainForm.mouseX + wide, 0, _mainForm.mouseX + wide, axispoints);
+                _GFXSpectrum.DrawLine(p3, _mainForm.mouseX - wide, 0, _mainForm.mouseX - wide, axisheight);
+                _GFXSpectrum.DrawLine(p3, _mainForm.mouseX + wide, 0, _mainForm.mouseX + wide, axisheight);
 
                 p3.Dispose();
                 p3 = new Pen(Color.FromArgb(120, 100, 100, 255));
-                _GFXSpectrum.DrawLine(p3, _mainForm.mouseX, 0, _mainForm.mouseX, axispoints);
+                _GFXSpectrum.DrawLine(p3, _mainForm.mouseX, 0, _mainForm.mouseX, axisheight);
             }
             p3.Dispose();
             PaintSpectrumGrid();
@@ -379,11 +373,8 @@ namespace Render
         public void PaintSpectrumGrid()
         {
             _bitmapSpectrumBussy = true;
-            int axispoints = (_mainForm.panelSpectrum.Height);
+            int axisheight = (_mainForm.panelSpectrum.Height);
             int axiswidth = (_mainForm.panelSpectrum.Width);
-
-
-            float panelSpectrumHeight = (_mainForm.panelSpectrum.Height - 10) / 100f;
 
             // Clears the bitmap when no trace is drawn over it, so the grid is not stacked on a
             // stale frame.
@@ -392,8 +383,8 @@ namespace Render
 
             Pen p3 = new Pen(Color.White);
 
-            _GFXSpectrum.DrawLine(p3, 0, axispoints - 1, axiswidth, axispoints - 1);
-            _GFXSpectrum.DrawLine(p3, 0, axispoints - 1, 0, 0);
+            _GFXSpectrum.DrawLine(p3, 0, axisheight - 1, axiswidth, axisheight - 1);
+            _GFXSpectrum.DrawLine(p3, 0, axisheight - 1, 0, 0);
 
             //Vertical grid lines
             p3.Dispose();
@@ -402,7 +393,7 @@ namespace Render
             float part = axiswidth / 6;
 
             for (int k = 0; k < 6; k++)
-                _GFXSpectrum.DrawLine(p3, (int)(k * part), axispoints, (int)(k * part), 0);
+                _GFXSpectrum.DrawLine(p3, (int)(k * part), axisheight, (int)(k * part), 0);
 
 
             //Horizonlal grid lines
