@@ -11,7 +11,7 @@ namespace RootData
         public int[] mono_data;            // input signal mono data
         public float[] spectrum;           // spectrum data
 
-        public bool spectrumBuffReady;     // output thread ready flad
+        public bool spectrumBuffReady;     // output thread ready flag
         public bool _spectrumBufferBussy;
 
         public Data(int fft_point)
